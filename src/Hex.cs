@@ -302,7 +302,7 @@ public class Hex : MonoBehaviour
                     case Edge.Hole:
                         DrawHole(j, false, false);
                         break;
-                    case Edge.Path:
+                    case Edge.Normal:
                     default:
                         DrawEdge(j, false, false);
                         edges[j].SetPosition(0, corners[(j - 1 + 6) % 6]);
@@ -417,7 +417,7 @@ public class Hex : MonoBehaviour
                 edges[i].startColor = Services.Visuals.tileColor;
                 edges[i].endColor = edges[i].startColor;
                 edges[i].transform.position = new Vector3(edges[i].transform.position.x, edges[i].transform.position.y, 0);
-                if (edgeTypes[i] == Edge.Path)
+                if (edgeTypes[i] == Edge.Normal)
                 {
                     if (filled[i] >= -1)
                     {

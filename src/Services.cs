@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public enum State { InGame, NewGame }
+public enum State { InGame, NewGame, Won, Normal }
 /// <summary>
 /// Static slots read by other scripts; each must be assigned before a caller's Start or Update uses
 /// it.

@@ -168,7 +168,7 @@ public class Shape : MonoBehaviour
         if (Services.GameController.paused) { return; }
 
         if (hex.finished) { return; }
-        if (Services.GameController.gameMode == GameController.GameMode.Tutorial)
+        if (Services.GameController.gameMode == GameMode.Tutorial)
         {
             line.enabled = false;
             assistText.color = Services.Visuals.shapeColor;
@@ -360,7 +360,7 @@ public class Shape : MonoBehaviour
     public bool InBounds(Vector2 checkPos)//returns true if the input vector is in bounds and false if it isnt
     {
         // The hit radius is 1.25 times size, doubled in the tutorial.
-        if (Vector2.Distance(checkPos, transform.position)<=size*1.25f*(Services.GameController.gameMode == GameController.GameMode.Tutorial ? 2f : 1f)){ 
+        if (Vector2.Distance(checkPos, transform.position)<=size*1.25f*(Services.GameController.gameMode == GameMode.Tutorial ? 2f : 1f)){ 
             return true; 
         }
         return false;

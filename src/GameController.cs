@@ -440,7 +440,7 @@ public class GameController : MonoBehaviour
                         // A click on an edge facing an inactive neighbour does nothing. The break
                         // also skips the hex-click test below, even though the method keeps
                         // running.
-                        if (hex.neighbors[edge].inactive)
+                        if (hex.neighbors[edge] != null && hex.neighbors[edge].inactive)
                         {
                             break;
                         }
@@ -735,6 +735,8 @@ public class GameController : MonoBehaviour
             {
                 return;
             }
+
+            if (gameMode == GameMode.LevelEditor) LevelDesign();
 
             if (!selectedAnything)
             {

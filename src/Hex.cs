@@ -142,7 +142,7 @@ public class Hex : MonoBehaviour
             shapeClass = shape.AddComponent<Wavy>();
         } else
         {
-            shapeClass = shape.AddComponent<Shape>();
+            shapeClass = shapeType == ShapeType.Mirror ? shape.AddComponent<Mirror>() : shape.AddComponent<Shape>();
         }
         shapeClass.size = 0.3f * size;
         shapeClass.sides = sides;
@@ -692,6 +692,12 @@ public class Hex : MonoBehaviour
 
         edges[i].sortingLayerName = "Hex";
         float newWidth = Services.Visuals.hexWidth / 2f * (Services.GameController.grid.size / 2f);
+        // A wall added in the editor had no middle line at SetUp.
+        if (wallMiddles[i] == null)
+        {
+            wallMiddles[i] = Instantiate(debugLinePrefab, transform).GetComponent<LineRenderer>();
+            wallMiddles[i].sortingLayerName = "Shape";
+        }
         {
             wallMiddles[i].startWidth += ((newWidth * middleWide) - wallMiddles[i].startWidth) * 0.1f;
             wallMiddles[i].endWidth = wallMiddles[i].startWidth;

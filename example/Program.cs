@@ -25,7 +25,7 @@ public static class Program
 /// <summary>The commands: frames, key, click, rclick, drag, hover, focus and show.</summary>
 public static class Player
 {
-    public const int DragFrames = 5;
+    public const int DragFrames = 20;
 
     public static void Execute(string line)
     {

@@ -147,6 +147,7 @@ public static class Scene
         var score = Drawn(game, "ScoreDisplay", 2).AddComponent<ScoreDisplay>();
         for (int i = 0; i < 3; i++) Drawn(score.gameObject, "Bar" + i, 2);
         score.scoreText = Child(score.gameObject, "ScoreText").AddComponent<TextMesh>();
+        controller.actualScoreDisplay = score;
         var store = Button(game, "Store", new Vector3(0, 45));
         store.AddComponent<mouseScript2>().spriteRenderer = store.GetComponent<SpriteRenderer>();
         var links = Button(game, "Links", new Vector3(20, 45)).AddComponent<SoldaRioLinks>();

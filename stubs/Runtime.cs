@@ -126,7 +126,12 @@ namespace UnityEngine
 
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly() };
         public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, settings);
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
+        public static T FromJson<T>(string json)
+        {
+            var obj = JsonConvert.DeserializeObject<T>(json, settings);
+            if (obj != null) Serializer.FillEmpty(obj);
+            return obj;
+        }
     }
 
     public class SerializeField : Attribute { }

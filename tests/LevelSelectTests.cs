@@ -43,6 +43,20 @@ public class LevelSelectTests : SceneTest
     }
 
     [Fact]
+    public void WinningPageOnesExitLevelLeadsToTheVictoryPage()
+    {
+        WinPageZeroExit();
+        Click(Find<NextLevelButton>());
+        Frames(120);
+        WinLevels(5, 6, 8);
+        Assert.True(Game.grid.pageUnlocked[2]);
+        Click(Find<NextLevelButton>());
+        Frames(120);
+        Assert.Equal(2, Game.grid.currentLevelSelect);
+        Assert.True(Game.victoryPage.transform.localPosition.magnitude < 0.1f);
+    }
+
+    [Fact]
     public void ExitLevelUnlocksPaletteTwoAndASwatchPicksAnotherThatIsSaved()
     {
         WinPageZeroExit();

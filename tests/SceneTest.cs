@@ -47,7 +47,10 @@ public abstract class SceneTest : IDisposable
         [2] = new[] { new[] { 0, 2, 4 } },
         [3] = new[] { new[] { 0, 1 }, new[] { 2, 3 } },
         [4] = new[] { new[] { 0, 2, 4 }, new[] { 5, 3, 1 } },
+        [5] = new[] { new[] { 0, 1, 2, 3 } },
+        [6] = new[] { new[] { 0, 3 }, new[] { 4, 5 } },
         [7] = new[] { new[] { 0, 2, 4, 6 }, new[] { 7, 5, 3 } },
+        [8] = new[] { new[] { 1, 2, 3, 4, 5 } },
     };
 
     /// <summary>The current level played to a win, the fill run.</summary>
@@ -56,7 +59,7 @@ public abstract class SceneTest : IDisposable
         foreach (var path in solutions[Game.level])
             Drag(new Component[] { Hex(path[0]).spawnShape }.Concat(path.Skip(1).Select(Hex)).ToArray());
         Frames(150);
-        Assert.True(Game.won);
+        Assert.True(Game.won, "level " + Game.level);
     }
 
     /// <summary>The check/X button.</summary>
@@ -73,18 +76,24 @@ public abstract class SceneTest : IDisposable
         Frames(120);
     }
 
+    /// <summary>In level select, each level opened and won.</summary>
+    protected static void WinLevels(params int[] levels)
+    {
+        foreach (var level in levels)
+        {
+            OpenLevel(level);
+            Win();
+            Check();
+        }
+    }
+
     /// <summary>From mode select: levels 1, 2 and page 0's exit level 4 won, back in level select.</summary>
     protected static void WinPageZeroExit()
     {
         Open(1);
         Win();
         Check();
-        foreach (var level in new[] { 2, 4 })
-        {
-            OpenLevel(level);
-            Win();
-            Check();
-        }
+        WinLevels(2, 4);
     }
 
     protected void ClearLog() => log.GetStringBuilder().Clear();

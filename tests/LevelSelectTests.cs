@@ -57,25 +57,28 @@ public class LevelSelectTests : SceneTest
     }
 
     [Fact]
-    public void ExitLevelUnlocksPaletteTwoAndASwatchPicksAnotherThatIsSaved()
+    public void ExitLevelAndAFinishedPageUnlockPalettesAndASwatchPicksOneThatIsSaved()
     {
         WinPageZeroExit();
         Assert.True(Services.Visuals.palettesUnlocked[2]);
         Assert.False(Services.Visuals.palettesUnlocked[1]);
         Assert.Equal(2, Services.Visuals.which);
         Assert.True(Game.tutorialDisplay.tryTeachPalettes);
+        WinLevels(3);
+        Assert.True(Services.Visuals.palettesUnlocked[1]);
+        Assert.Equal(1, Services.Visuals.which);
 
         Click(Find<MenuButton>());
         Frames(90);
         Assert.True(Game.tutorialDisplay.taughtPalettes);
         var swatches = Find<Visuals>().GetComponentsInChildren();
-        Click(swatches.Single(p => p.which == 0));
+        Click(swatches.Single(p => p.which == 2));
         Frames(5);
-        Assert.Equal(0, Services.Visuals.which);
+        Assert.Equal(2, Services.Visuals.which);
         Click(swatches.Single(p => p.which == 3));
         Frames(5);
-        Assert.Equal(0, Services.Visuals.which);
-        Assert.Equal(0, JsonUtility.FromJson<Save>(File.ReadAllText(Path.Combine(save, "save.json"))).whichPalette);
+        Assert.Equal(2, Services.Visuals.which);
+        Assert.Equal(2, JsonUtility.FromJson<Save>(File.ReadAllText(Path.Combine(save, "save.json"))).whichPalette);
     }
 
     [Fact]

@@ -74,13 +74,13 @@ namespace UnityEngine
         public float volume = 1, pitch = 1;
         public bool isPlaying => false;
         public void PlayOneShot(AudioClip clip) =>
-            Engine.Output.WriteLine($"sound {(clip is null ? "none" : clip.name)} pitch {pitch:0.###} volume {volume:0.###}");
+            Engine.Output.WriteLine(FormattableString.Invariant($"sound {(clip is null ? "none" : clip.name)} pitch {pitch:0.###} volume {volume:0.###}"));
     }
 }
 
 namespace UnityEngine.Video
 {
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
+    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane }
 
     /// <summary>Plays a file that exists at url; nothing is decoded, so it ends on the next frame.</summary>
     public class VideoPlayer : Behaviour

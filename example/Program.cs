@@ -112,7 +112,8 @@ public static class Player
         return o.ToString();
     }
 
-    static IEnumerable<T> GetComponentsInChildrenOf<T>(this Component c) where T : Component
+    /// <summary>The T on each direct child.</summary>
+    public static IEnumerable<T> GetComponentsInChildrenOf<T>(this Component c) where T : Component
     {
         for (int i = 0; i < c.transform.childCount; i++)
         {

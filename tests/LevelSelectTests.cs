@@ -71,7 +71,7 @@ public class LevelSelectTests : SceneTest
         Click(Find<MenuButton>());
         Frames(90);
         Assert.True(Game.tutorialDisplay.taughtPalettes);
-        var swatches = Find<Visuals>().GetComponentsInChildren();
+        var swatches = Find<Visuals>().GetComponentsInChildrenOf<PaletteButton>().ToList();
         Click(swatches.Single(p => p.which == 2));
         Frames(5);
         Assert.Equal(2, Services.Visuals.which);
@@ -125,10 +125,4 @@ public class LevelSelectTests : SceneTest
         Assert.NotEqual(before, Hex(0));
         Assert.Equal(Game.levelSaves[7].moves.Count, Game.pastMoves.Count);
     }
-}
-
-static class VisualsExtensions
-{
-    public static PaletteButton[] GetComponentsInChildren(this Visuals v) =>
-        Enumerable.Range(0, v.transform.childCount).Select(i => v.transform.GetChild(i).GetComponent<PaletteButton>()).ToArray();
 }

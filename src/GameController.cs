@@ -242,6 +242,7 @@ public class GameController : MonoBehaviour
                 break;
             case GameMode.LevelEditor:
                 inLevelSelect = false;
+                grid.editMode = false;
                 gameMode = GameMode.GameModeSelect;
                 grid.finishDirection = Vector2.down;
                 break;
@@ -275,7 +276,7 @@ public class GameController : MonoBehaviour
                     //finding the most recent level
                     for (int i = 1; i < grid.firstLevelPerPage.Count; i++)   //it cant be less than 1
                     {
-                        if (mostRecentLevel > grid.firstLevelPerPage[i])
+                        if (mostRecentLevel >= grid.firstLevelPerPage[i])
                         {
                             grid.currentLevelSelect++;
                         }
@@ -310,6 +311,12 @@ public class GameController : MonoBehaviour
             gameMode = GameMode.GameModeSelect;
             grid.finishDirection = Vector2.down;
             Restart();
+            return;
+        }
+
+        if (gameMode == GameMode.LevelEditor)
+        {
+            PressedPreviousButton();
             return;
         }
 
@@ -437,12 +444,10 @@ public class GameController : MonoBehaviour
 
                     if (edge != -1)
                     {
-                        // A click on an edge facing an inactive neighbour does nothing. The break
-                        // also skips the hex-click test below, even though the method keeps
-                        // running.
+                        // A click on an edge facing an inactive neighbour does nothing.
                         if (hex.neighbors[edge] != null && hex.neighbors[edge].inactive)
                         {
-                            break;
+                            return;
                         }
 
                         //toggle walls
@@ -976,7 +981,7 @@ public class GameController : MonoBehaviour
 
             if (allPlaced && winnedLerp >= 1)
             {
-                SaveLevelData();
+                if (gameMode == GameMode.Levels) SaveLevelData();
                 won = true;
             }
             else
@@ -1362,9 +1367,11 @@ public class GameController : MonoBehaviour
             Move unFiringRobot = new Move(selectedShape, selectedShape.hex, selectedShape.innerPoint, goTo, opposite);
 
             // The shape's own edge in the hex it leaves is set back to -2. The matching edge in
-            // the hex it returns to is freed through the opposite index of innerPoint.
+            // the hex it returns to is freed through the opposite index of innerPoint, and the entry
+            // it returns to is taken again.
             selectedShape.hex.filled[selectedShape.innerPoint] = -2;
             goTo.filled[(selectedShape.innerPoint + 3) % 6] = -2;
+            goTo.filled[pointBefore] = -1;
 
             selectedShape.sides++;
             selectedShape.innerPoint = pointBefore;

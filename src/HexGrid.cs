@@ -559,7 +559,7 @@ public class HexGrid : MonoBehaviour
 		if(Services.GameController.gameMode == GameMode.GameModeSelect) return;
 		
 		//Load previous record
-		if(!Services.GameController.inLevelSelect)
+		if(Services.GameController.gameMode == GameMode.Levels && !Services.GameController.inLevelSelect)
 		{
 			// Replays saved moves; on the first invalid one the save is wiped and all applied
 			// moves are undone newest first, so the board returns to the layout.

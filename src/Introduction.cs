@@ -71,8 +71,8 @@ public class PreviousLevelButton : MonoBehaviour
 		}
 		if (Services.GameController.gameMode == GameMode.Endless) won = false;
 		if (Services.GameController.inLevelSelect) won = false;
-		// On level 1 the button is hidden unless the level is won or level select is open.
-		if (!won && !Services.GameController.inLevelSelect && Services.GameController.level == 1) on = false;
+		// On Levels' level 1 the button is hidden unless the level is won or level select is open.
+		if (!won && Services.GameController.gameMode == GameMode.Levels && !Services.GameController.inLevelSelect && Services.GameController.level == 1) on = false;
 
 		foreach (LineRenderer line in lines)
 		{

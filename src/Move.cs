@@ -203,6 +203,7 @@ public class Move
             }
             toHex.filled[toHexInnerPoint] = -2;
             fromHex.filled[(toHexInnerPoint + 3) % 6] = -2;
+            fromHex.filled[fromHexInnerPoint] = -1;
             shape.sides++;
             shape.innerPoint = movingTowards;
             // Back at full sides the shape sits at inner point 6, which the generator checks as

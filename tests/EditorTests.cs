@@ -44,5 +44,19 @@ public class EditorTests : SceneTest
         Click(first);
         Assert.False(first.inactive);
         Frames(30);
+
+        var off = Game.hexes.Single(h => h.inactive);
+        var beside = Game.hexes.First(h => !h.inactive && h.neighbors.Contains(off));
+        int shapes = Game.shapes.Count;
+        Player.Click(EdgeMiddle(beside, System.Array.IndexOf(beside.neighbors, off)), 0);
+        Assert.Null(beside.spawnShape);
+        Assert.Equal(shapes, Game.shapes.Count);
+        Assert.DoesNotContain(Edge.Wall, beside.edgeTypes);
+
+        Check();
+        Assert.Equal(GameMode.GameModeSelect, Game.gameMode);
+        Assert.DoesNotContain(Game.hexes, h => h.inactive);
+        Open(4);
+        Assert.Equal(GameMode.LevelEditor, Game.gameMode);
     }
 }

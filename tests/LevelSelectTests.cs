@@ -34,12 +34,16 @@ public class LevelSelectTests : SceneTest
         Frames(120);
         Assert.Equal(1, Game.grid.currentLevelSelect);
         Assert.Equal(new[] { 5, 6, 7, 8 }, Game.shapes.Select(s => s.hex.number).OrderBy(n => n));
+        OpenLevel(5);
+        Check();
         Click(Find<PreviousLevelSelectPage>());
         Frames(120);
         Assert.Equal(0, Game.grid.currentLevelSelect);
         Check();
         Assert.Equal(GameMode.GameModeSelect, Game.gameMode);
         Assert.False(Game.inLevelSelect);
+        Open(1);
+        Assert.Equal(1, Game.grid.currentLevelSelect);
     }
 
     [Fact]

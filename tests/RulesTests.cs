@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class RulesTests : SceneTest
@@ -15,6 +16,51 @@ public class RulesTests : SceneTest
         Assert.Empty(Game.pastMoves);
         Assert.False(shape.hasConnector);
         Assert.Equal(0, Game.errorsMade);
+    }
+
+    [Fact]
+    public void AStepTakenBackOrUndoneFreesThePathItLeft()
+    {
+        foreach (bool undo in new[] { false, true })
+        {
+            Start();
+            Open(4);
+            // Two clicks make a two-sided shape; the drag's own click adds its third side.
+            Click(Hex(7));
+            Click(Hex(7));
+            if (undo)
+            {
+                Drag(Hex(7), Hex(5), Hex(6));
+                Click(Find<UndoButton>());
+            }
+            else Drag(Hex(7), Hex(5), Hex(6), Hex(5));
+            Assert.Equal(Hex(5), Hex(7).spawnShape.hex);
+            Drag(Hex(5), Hex(8));
+            Assert.Equal(0, Game.errorsMade);
+            Assert.Equal(Hex(8), Hex(5).spawnShape.hex);
+        }
+    }
+
+    [Fact]
+    public void EndlessAndTheEditorLeaveLevelsSavesAlone()
+    {
+        Start();
+        Open(1);
+        Win();
+        Check();
+        Check();
+        Open(2);
+        Check();
+        Assert.Equal(GameMode.GameModeSelect, Game.gameMode);
+
+        Open(4);
+        Assert.True(Game.levelSaves[1].won);
+        Assert.Equal(new[] { 1, 2 }, Game.levelSaves[1].moves.Select(m => m.thn));
+        Drag(Hex(5), Hex(8), Hex(9));
+        Frames(150);
+        Assert.True(Game.won);
+        Assert.True(Game.levelSaves[1].won);
+        Assert.Equal(new[] { 1, 2 }, Game.levelSaves[1].moves.Select(m => m.thn));
     }
 
     [Fact]

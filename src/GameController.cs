@@ -1242,8 +1242,10 @@ public class GameController : MonoBehaviour
                     if (Mathf.Abs(gap) == 2)
                     {
                         float between = from + Mathf.Sign(gap);
-                        // Here between is compared without wrapping, so from 5 with a gap of +2
-                        // gives 6 and never matches an edge.
+
+                        while (between >= 6) between -= 6;
+                        while (between < 0) between += 6;
+
                         if (i == between)
                         {
                             failed = true;
@@ -1266,10 +1268,9 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < 6; i++)
         {
-            // If no direction scored above zero, highestScore is still 0 and this divides by zero,
-            // giving NaN or infinity. Otherwise each score ends up in 1..4/3, so with a best of 10
-            // a score of 5 becomes 5/10/3 + 1 = 1.1667.
-            scoreFromMove[i] /= highestScore;
+            // If no direction scored above zero, every score stays 0 and ends up 1. Otherwise each
+            // score ends up in 1..4/3, so with a best of 10 a score of 5 becomes 5/10/3 + 1 = 1.1667.
+            if (highestScore > 0) scoreFromMove[i] /= highestScore;
             scoreFromMove[i] /= 3;
             scoreFromMove[i]++;
         }

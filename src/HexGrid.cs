@@ -381,10 +381,11 @@ public class HexGrid : MonoBehaviour
         if (Services.GameController.levelSaves.ContainsKey(-1))
 		{
 			LevelData data = Services.GameController.levelSaves[-1];
-			// Replays the saved endless moves; a null from toMove is not checked here.
+			// Replays the saved endless moves up to the first one toMove cannot rebuild.
 			for(int i = 0; i < data.moves.Count; i++)
 			{
 				Move move = data.moves[i].toMove();
+				if(move == null) break;
 				Services.GameController.pastMoves.Add(move);
                 move.Do();
 			}

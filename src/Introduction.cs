@@ -444,13 +444,13 @@ public class Connector : MonoBehaviour
 			return;
 		}
 		linePositions.Clear();
-		if (hexConnected[0].finished)
+		if (hexConnected[0] is null)
 		{
 			Destroy(gameObject);
 			return;
 		}
 
-		if (hexConnected[0] is null)
+		if (hexConnected[0].finished)
 		{
 			Destroy(gameObject);
 			return;

@@ -184,9 +184,8 @@ public class Shape : MonoBehaviour
                     assistText.text = "<sprite=1>";
                     break;
             }
-            // Adding 0.1 of the gap each frame is an exponential ease; with a zero target the
-            // tutorial text shrinks by 10% per frame.
-            assistText.transform.localScale += (Vector3.zero * 1f - assistText.transform.localScale) * 0.1f;
+            // Adding 0.1 of the gap each frame is an exponential ease toward full size.
+            assistText.transform.localScale += (Vector3.one * 1f - assistText.transform.localScale) * 0.1f;
             assistText.transform.localPosition = Vector2.zero;
             return;
         }
@@ -269,11 +268,10 @@ public class Shape : MonoBehaviour
         {
             Vector3 clickPosition = transform.InverseTransformPoint(Services.GameController.camera.ScreenToWorldPoint(Input.mousePosition));
             clickPosition.z = 0.1f;
-            // Clamp the drag target to within 7 units. The clamped point is measured from the
-            // inner point, but the result is set relative to the local origin.
+            // Clamp the drag target to within 7 units of the inner point.
             if (((Vector3)hex.innerPoints[innerPoint] - clickPosition).magnitude > 7)
             {//Make it so it can't move too far away
-                clickPosition = Vector3.Normalize(clickPosition - (Vector3)hex.innerPoints[innerPoint])*7;
+                clickPosition = (Vector3)hex.innerPoints[innerPoint] + Vector3.Normalize(clickPosition - (Vector3)hex.innerPoints[innerPoint])*7;
             }
             transform.localPosition = transform.localPosition + (clickPosition - transform.localPosition) * 0.05f * (Time.deltaTime / 0.016f);
         }

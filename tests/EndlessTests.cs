@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,15 @@ public class EndlessTests : SceneTest
         Assert.Single(Game.pastMoves);
         Assert.Equal(layout[moved].sides - 1, Game.shapes[moved].sides);
         Assert.Equal(targetIndex, Game.hexes.IndexOf(Game.shapes[moved].hex));
+
+        // A saved move whose shape the level no longer has stops the replay there.
+        string file = Path.Combine(save, "save.json");
+        File.WriteAllText(file, File.ReadAllText(file).Replace("\"level\":-1,\"won\":false,\"moves\":[",
+            "\"level\":-1,\"won\":false,\"moves\":[{\"sn\":99,\"fhn\":0,\"fhnip\":6,\"thn\":1,\"thnip\":3},"));
+        Start();
+        Open(2);
+        Assert.Equal(GameMode.Endless, Game.gameMode);
+        Assert.Empty(Game.pastMoves);
     }
 
     [Fact]

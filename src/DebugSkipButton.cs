@@ -89,8 +89,8 @@ public class DebugSkipButton : MonoBehaviour {
         line.endColor = line.startColor;
 
         if (Input.GetMouseButtonDown(0)) {
-            Vector3 temp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            if (InBounds(temp)) {
+            Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            if (InBounds(clickPosition)) {
 
                 if (Services.GameController.level < 7) {
                     // The level is set before Restart so the restart loads level 7. Saving

@@ -34,8 +34,8 @@ public class MenuButton : MonoBehaviour {
         spriteRenderer.color = Services.Visuals.LerpColor(spriteRenderer.color, (Services.GameController.menuOn ? Services.Visuals.selectedColor : Services.Visuals.shapeColor));
 
         if (Input.GetMouseButtonDown(0)) {
-            Vector3 temp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            if (InBounds(temp)) {
+            Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            if (InBounds(clickPosition)) {
                 Services.GameController.menuOn = !Services.GameController.menuOn;
                 Services.Haptics.Play(HapticType.Button);
                 Services.AudioManager.PlayTink();

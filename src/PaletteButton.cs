@@ -112,8 +112,8 @@ public class PaletteButton : MonoBehaviour {
 
         // Locked palettes ignore taps.
         if (Input.GetMouseButtonDown(0) && unlocked) {
-            Vector3 temp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            if (InBounds(temp)) {
+            Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            if (InBounds(clickPosition)) {
                 Services.Haptics.Play(HapticType.Button);
                 Services.Visuals.which = which;
                 // The choice is saved at once. Each swatch updates its active state on its own

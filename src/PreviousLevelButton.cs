@@ -82,8 +82,8 @@ public class PreviousLevelButton : MonoBehaviour
 			// Clicks are ignored while the win transition is between its start and end values.
 			if (!(Services.GameController.winnedLerp > 0f && Services.GameController.winnedLerp < 1f))
 			{
-				Vector3 screenPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-				if (InBounds(screenPosition))
+				Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				if (InBounds(clickPosition))
 				{
 					Restart();
 					Services.Haptics.Play(HapticType.Button);

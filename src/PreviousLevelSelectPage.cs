@@ -93,8 +93,8 @@ public class PreviousLevelSelectPage : MonoBehaviour
 
 		if (on && Input.GetMouseButtonDown(0))
 		{
-			Vector3 screenPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			if (InBounds(screenPosition))
+			Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			if (InBounds(clickPosition))
 			{
 				Restart();
 				Services.Haptics.Play(HapticType.Button);

@@ -83,8 +83,8 @@ public class UndoButton : MonoBehaviour
 
 		if (on && Input.GetMouseButtonDown(0))
 		{
-			Vector3 screenPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			if (InBounds(screenPosition))
+			Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			if (InBounds(clickPosition))
 			{
 				Services.Haptics.Play(HapticType.Button);
 				Services.GameController.Undo();

@@ -45,19 +45,19 @@ public class NewGameButton : MonoBehaviour {
     // Update is called once per frame
     void Update() { //moving
 
-        Color tempLineDist;
-        tempLineDist = Services.Visuals.shapeColor;
+        Color targetColor;
+        targetColor = Services.Visuals.shapeColor;
         // Hidden in the background colour during levels below 7. While the board is clearing it is
         // also hidden if the level was won, and highlighted if not.
         if (Services.GameController.level < 7) {
-            tempLineDist = Services.Visuals.backgroundColor;
+            targetColor = Services.Visuals.backgroundColor;
         }
         else if (Services.GameController.clearing) {
             if (Services.GameController.won) {
-                tempLineDist = Services.Visuals.backgroundColor;
+                targetColor = Services.Visuals.backgroundColor;
             }
             else {
-                tempLineDist = Services.Visuals.selectedColor;
+                targetColor = Services.Visuals.selectedColor;
             }
         }
 
@@ -66,7 +66,7 @@ public class NewGameButton : MonoBehaviour {
             float temp = 0.2f;
             lines[i].startWidth += (temp - lines[i].startWidth) * 0.1f;
             lines[i].endWidth = lines[i].startWidth;
-            lines[i].startColor = Services.Visuals.LerpColor(lines[i].startColor, tempLineDist);
+            lines[i].startColor = Services.Visuals.LerpColor(lines[i].startColor, targetColor);
             lines[i].endColor = lines[i].startColor;
 
             for (int j = 0; j < corners[i].Count; j++) {
@@ -76,8 +76,8 @@ public class NewGameButton : MonoBehaviour {
             }
             // Taps are ignored while the board is clearing.
             if (!Services.GameController.clearing && Input.GetMouseButtonDown(0)) {
-                Vector3 temp2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                if (InBounds(temp2)) {
+                Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                if (InBounds(clickPosition)) {
                     Services.Haptics.Play(HapticType.Button);
                     // Potential score is zeroed and the menu closed before Restart runs.
                     Services.GameController.potentialScore = 0;

@@ -13,7 +13,7 @@ public class NextLevelButton : MonoBehaviour {
     public float smallWidth;
     public float smallSize;
     public float width;
-    public float FuckOf;
+    public float currentWidth;
 
     public GameObject lilBackground;
 
@@ -87,7 +87,7 @@ public class NextLevelButton : MonoBehaviour {
 
     // Update is called once per frame
     void Update() { //moving
-        FuckOf = line.startWidth;
+        currentWidth = line.startWidth;
 
         // Frozen while the menu is open or moving.
         if (Services.GameController.menuOn || Services.GameController.menuMoving)
@@ -183,30 +183,30 @@ public class NextLevelButton : MonoBehaviour {
         }
 
         if (nextPage && Input.GetMouseButtonDown(0)) {
-            Vector3 temp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            if (InBounds(temp)) {
+            Vector3 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            if (InBounds(clickPosition)) {
                 Restart();
                 Services.Haptics.Play(HapticType.Button);
             }
         }
 
         // Drawn only in level select, never in ChroMoji, and never on the last page.
-        bool temp2 = false;
+        bool shown = false;
         if (Services.GameController.inLevelSelect)
         {
-            temp2 = true;
+            shown = true;
         }
         if (Services.GameController.gameMode == GameMode.ChroMoji)
         {
-            temp2 = false;
+            shown = false;
         }
 
         if (Services.GameController.inLevelSelect &&
         Services.GameController.grid.currentLevelSelect == Services.GameController.grid.levelSelectScreens.Count - 1) {
-            temp2 = false;
+            shown = false;
         }
 
-        if (temp2) {
+        if (shown) {
             line.startWidth += ((lineWidth * (nextPage ? 1 : 0.5f)) - line.startWidth) * 0.1f;
 
             for (int i = 0; i < corners.Length; i++) {

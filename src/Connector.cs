@@ -41,12 +41,12 @@ public class Connector : MonoBehaviour
 		if (Services.GameController.paused) return;
 		line.material.SetColor("_New", Services.Visuals.palette.winColor);
 
-		bool grounded = false;
-		if (Services.GameController.hexes.Count > 0 && !Services.GameController.hexes[0].inPlace) grounded = true;
+		bool gridMoving = false;
+		if (Services.GameController.hexes.Count > 0 && !Services.GameController.hexes[0].inPlace) gridMoving = true;
 		// While the grid is not yet in place or the menu is shown or moving, the path is snapped
 		// with DrawLine, without easing or the checks below, so the line tracks moving hexes
 		// exactly.
-		if (grounded || Services.GameController.menuOn || Services.GameController.menuMoving)
+		if (gridMoving || Services.GameController.menuOn || Services.GameController.menuMoving)
 		{
 			DrawLine();
 			line.startColor = shape.sides == 1 ? Services.Visuals.connectorColor : Services.Visuals.shapeColor;
@@ -140,23 +140,23 @@ public class Connector : MonoBehaviour
 		{
 			var h = hexConnected[i];
 			Vector3 position;
-			Vector3 neighbor2 = Vector3.zero;
+			Vector3 bendPosition = Vector3.zero;
 			Vector3 neighborPosition = Vector3.zero;
 			if (i == hexConnected.Count - 1)
 			{
 				position = h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]);
-				var dist2 = 1000f;
+				var nearestDistance = 1000f;
 				var shapeCorner = 0;
 				// The line ends at the shape corner nearest the previous path point. Two-sided
 				// shapes always use line point 1, and one-sided shapes keep corner 0.
 				if (shape.sides > 2)
 				{
-					for (int h2 = 0; h2 < shape.corners.Length; h2++)
+					for (int corner = 0; corner < shape.corners.Length; corner++)
 					{
-						if (Vector3.Distance(shape.transform.TransformPoint(shape.corners[h2]), lastHexPosition) < dist2)
+						if (Vector3.Distance(shape.transform.TransformPoint(shape.corners[corner]), lastHexPosition) < nearestDistance)
 						{
-							dist2 = Vector3.Distance(shape.transform.TransformPoint(shape.corners[h2]), lastHexPosition);
-							shapeCorner = h2;
+							nearestDistance = Vector3.Distance(shape.transform.TransformPoint(shape.corners[corner]), lastHexPosition);
+							shapeCorner = corner;
 						}
 					}
 				}
@@ -172,7 +172,7 @@ public class Connector : MonoBehaviour
 				var hexPosition = h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]);
 				// The extra last-hex point starts halfway between the shared edge and the shape
 				// corner, which gives the final stretch a bend point.
-				neighbor2 = neighborPosition + (position - neighborPosition) * 0.5f;
+				bendPosition = neighborPosition + (position - neighborPosition) * 0.5f;
 
 				var angle = Vector3.Angle(transform.up, position - center);
 				var angleHexPosition = Vector3.Angle(transform.up, hexPosition - center);
@@ -181,11 +181,11 @@ public class Connector : MonoBehaviour
 				var angleCheck = angle + 180 < angleHexPosition + 180 + 30f && angle + 180 > angleHexPosition + 180f - 30f ? false : true;
 
 				var connectorCheck = Vector3.Distance(h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]), shape.transform.position) > 1f ? true : false;
-				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(neighbor2, neighborPosition) ? true : false;
+				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(bendPosition, neighborPosition) ? true : false;
 				// A selected shape that sits away from the connection point, beyond the midpoint
 				// and off to the side has its bend pulled onto the hex's own connection point. The
 				// line then follows the hex edge before heading to the shape.
-				if (connectorCheck && neighborCheck && angleCheck && shape.selected) neighbor2 = hexPosition;
+				if (connectorCheck && neighborCheck && angleCheck && shape.selected) bendPosition = hexPosition;
 				// Easing is scaled by Time.deltaTime / 0.016, which gives a factor of about 1 at
 				// 60 fps and about 2 at 30 fps, so the speed holds across frame rates. It runs
 				// faster while the menu moves.
@@ -193,7 +193,7 @@ public class Connector : MonoBehaviour
 				{
 					position = line.GetPosition(index + 2) + (position - line.GetPosition(index + 2)) * 0.3f * (Time.deltaTime / 0.016f) *
 							   (Services.GameController.menuMoving ? 4f : 2f);
-					neighbor2 = (line.GetPosition(index + 1) + (neighbor2 - line.GetPosition(index + 1)) * 0.2f * (Time.deltaTime / 0.016f) *
+					bendPosition = (line.GetPosition(index + 1) + (bendPosition - line.GetPosition(index + 1)) * 0.2f * (Time.deltaTime / 0.016f) *
 							   (Services.GameController.menuMoving ? 4f : 1f));
 					neighborPosition = line.GetPosition(index) + (neighborPosition - line.GetPosition(index)) * 0.1f * (Time.deltaTime / 0.016f) *
 							   (Services.GameController.menuMoving ? 4f : 1f);
@@ -219,7 +219,7 @@ public class Connector : MonoBehaviour
 			{
 				line.SetPosition(index, neighborPosition);
 				index++;
-				line.SetPosition(index, neighbor2);
+				line.SetPosition(index, bendPosition);
 				index++;
 				line.SetPosition(index, position);
 			}
@@ -254,21 +254,21 @@ public class Connector : MonoBehaviour
 		{
 			var h = hexConnected[i];
 			Vector3 position;
-			Vector3 neighbor2 = Vector3.zero;
+			Vector3 bendPosition = Vector3.zero;
 			Vector3 neighborPosition = Vector3.zero;
 			if (i == hexConnected.Count - 1)
 			{
 				position = h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]);
-				var dist2 = 1000f;
+				var nearestDistance = 1000f;
 				var shapeCorner = 0;
 				if (shape.sides > 2)
 				{
-					for (int h2 = 0; h2 < shape.corners.Length; h2++)
+					for (int corner = 0; corner < shape.corners.Length; corner++)
 					{
-						if (Vector3.Distance(shape.transform.TransformPoint(shape.corners[h2]), lastHexPosition) < dist2)
+						if (Vector3.Distance(shape.transform.TransformPoint(shape.corners[corner]), lastHexPosition) < nearestDistance)
 						{
-							dist2 = Vector3.Distance(shape.transform.TransformPoint(shape.corners[h2]), lastHexPosition);
-							shapeCorner = h2;
+							nearestDistance = Vector3.Distance(shape.transform.TransformPoint(shape.corners[corner]), lastHexPosition);
+							shapeCorner = corner;
 						}
 					}
 				}
@@ -279,15 +279,15 @@ public class Connector : MonoBehaviour
 				neighborPosition = neighbor.transform.TransformPoint(neighbor.innerPoints[(inner + 3) % 6]);
 				var center = h.transform.TransformPoint(h.innerPoints[6]);
 				var hexPosition = h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]);
-				neighbor2 = neighborPosition + (position - neighborPosition) * 0.5f;
+				bendPosition = neighborPosition + (position - neighborPosition) * 0.5f;
 
 				var angle = Vector3.Angle(transform.up, position - center);
 				var angleHexPosition = Vector3.Angle(transform.up, hexPosition - center);
 				var angleCheck = angle + 180 < angleHexPosition + 180 + 30f && angle + 180 > angleHexPosition + 180f - 30f ? false : true;
 
 				var connectorCheck = Vector3.Distance(h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]), shape.transform.position) > 1f ? true : false;
-				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(neighbor2, neighborPosition) ? true : false;
-				if (connectorCheck && neighborCheck && angleCheck && shape.selected) neighbor2 = hexPosition;
+				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(bendPosition, neighborPosition) ? true : false;
+				if (connectorCheck && neighborCheck && angleCheck && shape.selected) bendPosition = hexPosition;
 			}
 			else if (i != 0)
 			{
@@ -302,7 +302,7 @@ public class Connector : MonoBehaviour
 			{
 				line.SetPosition(index, neighborPosition);
 				index++;
-				line.SetPosition(index, neighbor2);
+				line.SetPosition(index, bendPosition);
 				index++;
 				line.SetPosition(index, position);
 			}

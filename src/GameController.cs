@@ -361,19 +361,19 @@ public class GameController : MonoBehaviour
                 int startingLevel = grid.firstLevelPerPage[grid.currentLevelSelect];
                 int endingLevel = grid.firstLevelPerPage[grid.currentLevelSelect + 1] - 1;
 
-                // Despite its name, this is true when a level on the page is still unfinished. The
-                // odd palette for the page unlocks only when it stays false.
-                bool pageCompleted = false;
+                // True when a level on the page is still unfinished. The odd palette for the page
+                // unlocks only when it stays false.
+                bool pageUnfinished = false;
                 for (int i = startingLevel; i <= endingLevel; i++)
                 {
                     if (!levelSaves.ContainsKey(i) || !levelSaves[i].won)
                     {
-                        pageCompleted = true;
+                        pageUnfinished = true;
                         break;
                     }
                 }
 
-                if (!pageCompleted)
+                if (!pageUnfinished)
                 {
                     int paletteIndex = grid.currentLevelSelect * 2 + 1;
                     if (!Services.Visuals.palettesUnlocked[paletteIndex]) Services.Visuals.which = paletteIndex;
@@ -1325,18 +1325,18 @@ public class GameController : MonoBehaviour
 
         int opposite = (edge + 3) % 6;
 
-        bool instantiated = false;
+        bool steppingBack = false;
         // Stepping back onto the hex recorded before the current one undoes that step instead of
         // adding a new move.
-        if (selectedShape.hasConnector && selectedShape.connector.hexConnected[selectedShape.connector.hexConnected.Count - 2] == goTo) instantiated = true;
+        if (selectedShape.hasConnector && selectedShape.connector.hexConnected[selectedShape.connector.hexConnected.Count - 2] == goTo) steppingBack = true;
 
         // Returns -1 for any direction CheckCouldGo rejected, and Update counts that as an error.
-        if (!instantiated && !couldGo[edge])
+        if (!steppingBack && !couldGo[edge])
         {
             return -1;
         }
 
-        if (instantiated)
+        if (steppingBack)
         {
             //deleting move
             for (int i = pastMoves.Count - 1; i >= 0; i--)
@@ -1402,8 +1402,8 @@ public class GameController : MonoBehaviour
             // The source hex is added again on every step, so usedHexes can hold the same hex more
             // than once.
             usedHexes.Add(selectedShape.hex);
-            Move firingRobot = new Move(selectedShape, selectedShape.hex, selectedShape.innerPoint, goTo, opposite);
-            pastMoves.Add(firingRobot);
+            Move move = new Move(selectedShape, selectedShape.hex, selectedShape.innerPoint, goTo, opposite);
+            pastMoves.Add(move);
             selectedShape.connector.hexConnected.Add(goTo);
             selectedShape.connector.connectedInnerPoints.Add(opposite);
 

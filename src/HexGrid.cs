@@ -212,7 +212,7 @@ public class HexGrid : MonoBehaviour
 		float fullWidth = Mathf.Sqrt(3.0f) * size;
 		float fullHeight = 2.0f * size * 0.75f;
 		Hex[,] hexes = new Hex[width*2,height];
-		List<Vector3Int> things = new List<Vector3Int>();
+		List<Vector3Int> shapesToSpawn = new List<Vector3Int>();
 
 		// Even columns on even rows, odd columns on odd rows, matching the direction table.
 		for (int x = 0; x < width*2; x+=2)
@@ -320,16 +320,16 @@ public class HexGrid : MonoBehaviour
         UnityEngine.Random.InitState(s);
 		float pl = Mathf.Clamp(Services.Visuals.rank, 0,20);
 		// The shape budget grows with rank, capped at 20: rank 20 gives (5+5)*hexCount.
-		int progress = (int)((5f+(pl*0.5f*0.5f))*Services.GameController.hexes.Count);
+		int budget = (int)((5f+(pl*0.5f*0.5f))*Services.GameController.hexes.Count);
 		int count = 0;
         //Create the number of shapes
-		while(progress>0)
+		while(budget>0)
 		{
 			count++;
 			// Gives up after 20 draws in a row that place nothing, so a crowded grid cannot loop
 			// forever.
 			if(count > 20)break;
-			var attempts = 0;
+			var cost = 0;
 			Hex h = Services.GameController.hexes[UnityEngine.Random.Range(0,Services.GameController.hexes.Count)];
 			// Only hexes whose centre slot (6) is free get a shape.
 			if(h.filled[6] < -1)
@@ -341,7 +341,7 @@ public class HexGrid : MonoBehaviour
                 
                 // Cost is twice the side count plus the larger neighbours' sides; one side is
                 // dropped to fit the cap of 20.
-                attempts += side*2;
+                cost += side*2;
 
 				foreach(Hex n in h.neighbors)
 				{
@@ -349,30 +349,30 @@ public class HexGrid : MonoBehaviour
 					{
 						if(n.spawnShape != null)
 						{
-							attempts += (n.spawnShape.sides-2)*2;
+							cost += (n.spawnShape.sides-2)*2;
 						}
 					}
 				}
 
-				if(attempts > 20)
+				if(cost > 20)
 				{
 					if(side > 3)
 					{
-						attempts -= side*2;
+						cost -= side*2;
 						side -= 1;
-						attempts += side*2;
+						cost += side*2;
 					}
 				}
-				if(attempts <= 20)
+				if(cost <= 20)
 				{
 					h.MakeShape(side, Random.value < .5f ? ShapeType.Mirror : ShapeType.Normal);
 					count = 0;
 					numShapes += 1;
-					progress -= attempts;
+					budget -= cost;
 				}
                 else
                 {
-                    progress -= 1;
+                    budget -= 1;
                 }
 			}
 		}
@@ -410,7 +410,7 @@ public class HexGrid : MonoBehaviour
 		float fullWidth = Mathf.Sqrt(3.0f) * size;
 		float fullHeight = 2.0f * size * 0.75f;
 		Hex[,] hexes = new Hex[width*2,height];
-		List<Vector3Int> things = new List<Vector3Int>();
+		List<Vector3Int> shapesToSpawn = new List<Vector3Int>();
 
 		string[] lineData = level.Split(new char[]{'\n'});
 		Vector2Int length = Vector2Int.zero;
@@ -461,7 +461,7 @@ public class HexGrid : MonoBehaviour
 							// On level-select screens every numbered cell gets a one-sided shape
 							// and the hex keeps its cell's number.
 							if(Services.GameController.inLevelSelect) value = 1;
-							things.Add(new Vector3Int(pos.x, pos.y, value));
+							shapesToSpawn.Add(new Vector3Int(pos.x, pos.y, value));
 						}
 					}
 					
@@ -546,9 +546,9 @@ public class HexGrid : MonoBehaviour
 		}
 
 		//Spawn pieces to add in
-		for(int i = 0; i < things.Count; i++)
+		for(int i = 0; i < shapesToSpawn.Count; i++)
 		{
-			Vector3Int whichHex = things[i];
+			Vector3Int whichHex = shapesToSpawn[i];
 			hexes[whichHex.x, whichHex.y].MakeShape(whichHex.z, ShapeType.Normal);
 		}
 

@@ -96,7 +96,7 @@ public class TutorialDisplay : MonoBehaviour {
     private void Update() {
         Vector3 target = transform.position;
 
-        float size2;
+        float ringSize;
         // The right-click lesson takes priority; each lesson branch returns so later branches do
         // not move the ring too.
         if (tryTeachRightClick && !taughtRightClick) {
@@ -124,22 +124,22 @@ public class TutorialDisplay : MonoBehaviour {
                     taughtRightClick = true;
                 }
 
-                size2 = Services.GameController.selectedAnything ? 0.08f : size;
+                ringSize = Services.GameController.selectedAnything ? 0.08f : size;
 
                 if (shrink) {
-                    size2 = 0;
+                    ringSize = 0;
                 }
 
                 if (!shrink) {
                     // Pulses by plus or minus 10% with a period of pi seconds; e.g. size 1 swings
                     // between 0.9 and 1.1.
-                    size2 += Mathf.Cos(Time.time * 2) * size2 * 0.1f;
+                    ringSize += Mathf.Cos(Time.time * 2) * ringSize * 0.1f;
                 }
 
                 for (int i = 0; i < corners.Length; i++) {
                     // Each vertex eases a tenth of the way to its target, so size changes animate
                     // over several frames.
-                    line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * size2 - line.GetPosition(i)) * 0.1f);
+                    line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * ringSize - line.GetPosition(i)) * 0.1f);
                 }
             }
             return;
@@ -158,18 +158,18 @@ public class TutorialDisplay : MonoBehaviour {
             if (Services.GameController.menuOn) {
                 taughtPalettes = true;
             }
-            size2 = Services.GameController.selectedAnything ? 0.08f : size;
+            ringSize = Services.GameController.selectedAnything ? 0.08f : size;
 
             if (shrink) {
-                size2 = 0;
+                ringSize = 0;
             }
 
             if (!shrink) {
-                size2 += Mathf.Cos(Time.time * 2) * size2 * 0.1f;
+                ringSize += Mathf.Cos(Time.time * 2) * ringSize * 0.1f;
             }
 
             for (int i = 0; i < corners.Length; i++) {
-                line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * size2 - line.GetPosition(i)) * 0.1f);
+                line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * ringSize - line.GetPosition(i)) * 0.1f);
             }
             return;
         }
@@ -219,14 +219,14 @@ public class TutorialDisplay : MonoBehaviour {
         }
 
         // Selecting does not shrink the ring while tryTeachPalettes is set.
-        size2 = Services.GameController.selectedAnything && !tryTeachPalettes ? 0.08f : size;
+        ringSize = Services.GameController.selectedAnything && !tryTeachPalettes ? 0.08f : size;
 
         if (shrink) {
-            size2 = 0;
+            ringSize = 0;
         }
 
         if (!shrink) {
-            size2 += Mathf.Cos(Time.time * 2) * size2 * 0.1f;
+            ringSize += Mathf.Cos(Time.time * 2) * ringSize * 0.1f;
         }
 
         line.startColor = Services.Visuals.LerpColor(line.startColor, Services.Visuals.shapeColor);
@@ -240,7 +240,7 @@ public class TutorialDisplay : MonoBehaviour {
                 }
             }
             for (int i = 0; i < corners.Length; i++) {
-                line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * size2 - line.GetPosition(i)) * 0.1f);
+                line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * ringSize - line.GetPosition(i)) * 0.1f);
             }
             transform.position += (target - transform.position) * 0.1f;
         } else {
@@ -279,7 +279,7 @@ public class TutorialDisplay : MonoBehaviour {
             }
 
             for (int i = 0; i < corners.Length; i++) {
-                line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * size2 - line.GetPosition(i)) * 0.1f);
+                line.SetPosition(i, line.GetPosition(i) + ((Vector3)corners[i] * ringSize - line.GetPosition(i)) * 0.1f);
             }
             transform.position += (target - transform.position) * 0.1f;
 

@@ -122,7 +122,7 @@ public class GameController : MonoBehaviour
         grid.Awaken();
         grid.Initialize();
         // A fresh grid is built only when loading is off or the saved game fails to load.
-        if (!(loadGame ? SaveSystem.LoadGame() : false))
+        if (!(loadGame && SaveSystem.LoadGame()))
         {
             grid.MakeGrid();
         }
@@ -1014,7 +1014,7 @@ public class GameController : MonoBehaviour
             // For edges 0..5, filled is -2 when free, -1 when it is a wall or a path end, and 0..6
             // when it is the edge at the other end of a path. So any value of -1 or more means the
             // edge is already in use.
-            int sameEdge = (int)selectedHex.filled[i];
+            int sameEdge = selectedHex.filled[i];
             if (sameEdge >= -1 && i != selectedShape.innerPoint && selectedShape.innerPoint != 6)
             {
                 continue;
@@ -1168,7 +1168,7 @@ public class GameController : MonoBehaviour
                             break;
                         }
                         if (selectedShape.hex.filled[from] <= -1) continue;
-                        int f = (int)selectedShape.hex.filled[from];
+                        int f = selectedShape.hex.filled[from];
                         int gap = f - from;
                         if (gap > 3) gap -= 6;
                         if (gap < -3) gap += 6;
@@ -1235,7 +1235,7 @@ public class GameController : MonoBehaviour
                 for (int from = 0; from < 6; from++)
                 {
                     if (selectedShape.hex.filled[from] <= -1) continue;
-                    int f = (int)selectedShape.hex.filled[from];
+                    int f = selectedShape.hex.filled[from];
                     int gap = f - from;
                     if (gap > 3) gap -= 6;
                     if (gap < -3) gap += 6;
@@ -1363,9 +1363,6 @@ public class GameController : MonoBehaviour
                 Destroy(selectedShape.connector.gameObject);
                 selectedShape.connector = null;
             }
-
-            //reseting move
-            Move unFiringRobot = new Move(selectedShape, selectedShape.hex, selectedShape.innerPoint, goTo, opposite);
 
             // The shape's own edge in the hex it leaves is set back to -2. The matching edge in
             // the hex it returns to is freed through the opposite index of innerPoint, and the entry

@@ -148,11 +148,8 @@ public class HexGrid : MonoBehaviour
 
 		viewPoint += (Vector3)gridCorner;
 		transform.position = viewPoint;
-		float ho = Mathf.Sqrt(3.0f) * size;
-		float ve = 2.0f *  size  * 0.75f;
-
-		horizontalDistance = ho;
-		verticalDistance = ve;
+		horizontalDistance = Mathf.Sqrt(3.0f) * size;
+		verticalDistance = 2.0f *  size  * 0.75f;
 		menuVector = new Vector3(0,-screenSize.y*.85f);
 	}
 
@@ -169,7 +166,7 @@ public class HexGrid : MonoBehaviour
 			case GameMode.Levels:
                 if (specialTutorial == "")
                 {
-                    moves = levels[Services.GameController.level].text; ;
+                    moves = levels[Services.GameController.level].text;
                 }
 				else
 				{
@@ -177,7 +174,7 @@ public class HexGrid : MonoBehaviour
                     {
                         if (cl.name == specialTutorial)
                         {
-                            moves = cl.text; ;
+                            moves = cl.text;
                             break;
                         }
                     }
@@ -212,7 +209,6 @@ public class HexGrid : MonoBehaviour
 		float fullWidth = Mathf.Sqrt(3.0f) * size;
 		float fullHeight = 2.0f * size * 0.75f;
 		Hex[,] hexes = new Hex[width*2,height];
-		List<Vector3Int> shapesToSpawn = new List<Vector3Int>();
 
 		// Even columns on even rows, odd columns on odd rows, matching the direction table.
 		for (int x = 0; x < width*2; x+=2)
@@ -314,7 +310,7 @@ public class HexGrid : MonoBehaviour
         {
             for(int i = 0; i < seed.Length;i++)
             {
-                s+= System.Convert.ToInt32(seed[i]*(i+1));
+                s+= seed[i]*(i+1);
             }
         }
         UnityEngine.Random.InitState(s);
@@ -413,11 +409,6 @@ public class HexGrid : MonoBehaviour
 		List<Vector3Int> shapesToSpawn = new List<Vector3Int>();
 
 		string[] lineData = level.Split(new char[]{'\n'});
-		Vector2Int length = Vector2Int.zero;
-		
-		//Get size of the grid
-		length.y = lineData.Length;
-		
 		//Go down the row
 		for(int i = 0; i < lineData.Length; i++)
 		{

@@ -112,8 +112,6 @@ public static class SaveSystem
             Services.GameController.grid.seed = data.seed;
             Services.GameController.grid.firstTime = false;
             Services.GameController.grid.MakeGrid();
-            var version = SaveSystem.versionNumber;
-            var saveVersion = data.versionNumber;
 			return true;
 		}
 		return false;

@@ -299,7 +299,6 @@ public class TutorialDisplay : MonoBehaviour {
             if (Services.GameController.pastMoves.Count >= 2 || !Services.GameController.veryFirstLevel) {
                 nextLevelButtonGo = true;
                 Services.GameController.veryFirstLevel = false;
-                float mag = line.GetPosition(0).magnitude;
             }
         }
         // Fixes z at -5 whatever the target's depth.

@@ -68,14 +68,14 @@ public class AudioManager : MonoBehaviour
                 {
                     // First side: pitch is 1 + (numSides-3)/6, so a triangle plays at 1.0 and a
                     // hexagon at 1.5.
-                    float val = ((float)numSides-3f) / (6f);//the greater the number of sides, the heigher the note will be
+                    float val = (numSides-3f) / 6f;//the greater the number of sides, the heigher the note will be
                     a.pitch = 1 + val;
                     a.PlayOneShot(SFX_LineFinished);
                 }
                 else//if we already have some sides
                 {
                     //The lower the number of sides, the lower the note will be
-                    float val = (1 - (float)currentSides / (float)numSides);
+                    float val = (1 - (float)currentSides / numSides);
                     a.pitch = 1 + val;
                     a.PlayOneShot(SFX_LineDragged);
                 }

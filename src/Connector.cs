@@ -41,8 +41,7 @@ public class Connector : MonoBehaviour
 		if (Services.GameController.paused) return;
 		line.material.SetColor("_New", Services.Visuals.palette.winColor);
 
-		bool gridMoving = false;
-		if (Services.GameController.hexes.Count > 0 && !Services.GameController.hexes[0].inPlace) gridMoving = true;
+		bool gridMoving = Services.GameController.hexes.Count > 0 && !Services.GameController.hexes[0].inPlace;
 		// While the grid is not yet in place or the menu is shown or moving, the path is snapped
 		// with DrawLine, without easing or the checks below, so the line tracks moving hexes
 		// exactly.
@@ -76,8 +75,7 @@ public class Connector : MonoBehaviour
 			return;
 		}
 
-		var selfConnector = false;
-		if (shape.sides == 1) selfConnector = true;
+		var selfConnector = shape.sides == 1;
 
 		Color set = selfConnector ? Services.Visuals.connectorColor : Services.Visuals.shapeColor;
 		if (shape.selected) set = Services.Visuals.selectedColor;
@@ -178,10 +176,10 @@ public class Connector : MonoBehaviour
 				var angleHexPosition = Vector3.Angle(transform.up, hexPosition - center);
 				// This is true when the shape corner lies 30 degrees or more away from the hex's
 				// connection point, as seen from the hex centre.
-				var angleCheck = angle + 180 < angleHexPosition + 180 + 30f && angle + 180 > angleHexPosition + 180f - 30f ? false : true;
+				var angleCheck = !(angle + 180 < angleHexPosition + 180 + 30f && angle + 180 > angleHexPosition + 180f - 30f);
 
-				var connectorCheck = Vector3.Distance(h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]), shape.transform.position) > 1f ? true : false;
-				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(bendPosition, neighborPosition) ? true : false;
+				var connectorCheck = Vector3.Distance(h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]), shape.transform.position) > 1f;
+				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(bendPosition, neighborPosition);
 				// A selected shape that sits away from the connection point, beyond the midpoint
 				// and off to the side has its bend pulled onto the hex's own connection point. The
 				// line then follows the hex edge before heading to the shape.
@@ -283,10 +281,10 @@ public class Connector : MonoBehaviour
 
 				var angle = Vector3.Angle(transform.up, position - center);
 				var angleHexPosition = Vector3.Angle(transform.up, hexPosition - center);
-				var angleCheck = angle + 180 < angleHexPosition + 180 + 30f && angle + 180 > angleHexPosition + 180f - 30f ? false : true;
+				var angleCheck = !(angle + 180 < angleHexPosition + 180 + 30f && angle + 180 > angleHexPosition + 180f - 30f);
 
-				var connectorCheck = Vector3.Distance(h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]), shape.transform.position) > 1f ? true : false;
-				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(bendPosition, neighborPosition) ? true : false;
+				var connectorCheck = Vector3.Distance(h.transform.TransformPoint(h.innerPoints[connectedInnerPoints[i]]), shape.transform.position) > 1f;
+				var neighborCheck = Vector3.Distance(position, neighborPosition) > Vector3.Distance(bendPosition, neighborPosition);
 				if (connectorCheck && neighborCheck && angleCheck && shape.selected) bendPosition = hexPosition;
 			}
 			else if (i != 0)

@@ -45,8 +45,7 @@ public class NewGameButton : MonoBehaviour {
     // Update is called once per frame
     void Update() { //moving
 
-        Color targetColor;
-        targetColor = Services.Visuals.shapeColor;
+        Color targetColor = Services.Visuals.shapeColor;
         // Hidden in the background colour during levels below 7. While the board is clearing it is
         // also hidden if the level was won, and highlighted if not.
         if (Services.GameController.level < 7) {
@@ -63,16 +62,13 @@ public class NewGameButton : MonoBehaviour {
 
         for (int i = 0; i < lines.Count; i++) {
 
-            float temp = 0.2f;
-            lines[i].startWidth += (temp - lines[i].startWidth) * 0.1f;
+            lines[i].startWidth += (0.2f - lines[i].startWidth) * 0.1f;
             lines[i].endWidth = lines[i].startWidth;
             lines[i].startColor = Services.Visuals.LerpColor(lines[i].startColor, targetColor);
             lines[i].endColor = lines[i].startColor;
 
             for (int j = 0; j < corners[i].Count; j++) {
-                Vector3 currentVector = Vector3.zero;
-                currentVector = corners[i][j];
-                lines[i].SetPosition(j, lines[i].GetPosition(j) + (currentVector - lines[i].GetPosition(j)) * 0.1f);
+                lines[i].SetPosition(j, lines[i].GetPosition(j) + (corners[i][j] - lines[i].GetPosition(j)) * 0.1f);
             }
             // Taps are ignored while the board is clearing.
             if (!Services.GameController.clearing && Input.GetMouseButtonDown(0)) {

@@ -42,7 +42,7 @@ public class NextLevelButton : MonoBehaviour {
             transform.position += Vector3.up * Services.GameController.grid.verticalDistance * 0;
         }
         else {
-            transform.position = new Vector3(Services.GameController.grid.width * Services.GameController.grid.horizontalDistance, -((float)Services.GameController.grid.height * 0.5f) * Services.GameController.grid.verticalDistance);
+            transform.position = new Vector3(Services.GameController.grid.width * Services.GameController.grid.horizontalDistance, -(Services.GameController.grid.height * 0.5f) * Services.GameController.grid.verticalDistance);
             transform.position += Services.GameController.grid.transform.position;
             transform.position += Vector3.up * Services.GameController.grid.verticalDistance * 0.5f;
             transform.position += Vector3.left * Services.GameController.grid.horizontalDistance * 0.1f;

@@ -31,7 +31,7 @@ public class PreviousLevelButton : MonoBehaviour
 		else
 		{
 			transform.position =
-					new Vector3(- 0.8f * Services.GameController.grid.horizontalDistance, -(float) Services.GameController.grid.height * 0.5f * Services.GameController.grid.verticalDistance);
+					new Vector3(- 0.8f * Services.GameController.grid.horizontalDistance, -Services.GameController.grid.height * 0.5f * Services.GameController.grid.verticalDistance);
 			transform.position += Services.GameController.grid.transform.position;
 			transform.position += Vector3.up * Services.GameController.grid.verticalDistance * 0.5f;
 			transform.position += Vector3.left * Services.GameController.grid.horizontalDistance * 0.05f;
@@ -91,13 +91,11 @@ public class PreviousLevelButton : MonoBehaviour
 			}
 		}
 
-		var anyOn = false;
-		if (on) anyOn = true;
 		for (int i = 0; i < lines.Count; i++)
 		{
 			LineRenderer line = lines[i];
 
-			if (anyOn)
+			if (on)
 			{
 				// Each frame closes 10% of the gap to the target, which gives an exponential ease
 				// per frame. Starting from 0, the width reaches about 65% of the target after 10

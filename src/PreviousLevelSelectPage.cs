@@ -29,7 +29,7 @@ public class PreviousLevelSelectPage : MonoBehaviour
 		else
 		{
 			transform.position =
-					new Vector3(- 0.8f * Services.GameController.grid.horizontalDistance, -(float) Services.GameController.grid.height * 0.5f * Services.GameController.grid.verticalDistance);
+					new Vector3(- 0.8f * Services.GameController.grid.horizontalDistance, -Services.GameController.grid.height * 0.5f * Services.GameController.grid.verticalDistance);
 			transform.position += Services.GameController.grid.transform.position;
 			transform.position += Vector3.up * Services.GameController.grid.verticalDistance * 0.5f;
 			transform.position += Vector3.left * Services.GameController.grid.horizontalDistance * 0.05f;
@@ -101,9 +101,7 @@ public class PreviousLevelSelectPage : MonoBehaviour
 			}
 		}
 
-		bool anyOn = false;
-		if (on) anyOn = true;
-		if (anyOn)
+		if (on)
 		{
 			// When shown, the width and points ease back to the start width and the corners. When
 			// hidden, they shrink to the centre.

@@ -70,7 +70,7 @@ public class UndoButton : MonoBehaviour
 		line.endColor = line.startColor;
 
 		// Undo is hidden while clearing or when there are no past moves.
-		bool on = Services.GameController.clearing || Services.GameController.pastMoves.Count <= 0 ? false : true;
+		bool on = !(Services.GameController.clearing || Services.GameController.pastMoves.Count <= 0);
 
 		// Points ease 10% per frame toward the triangle when shown and toward the centre when
 		// hidden, so the button grows out of and collapses into a point.

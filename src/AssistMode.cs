@@ -14,7 +14,7 @@ public class AssistMode : MonoBehaviour {
     }
 
     // Update is called once per frame
-    void Update() { //moving
+    void Update() {
 
         if (Services.GameController.inLevelSelect || Services.GameController.gameMode == GameMode.ChroMoji) {
             // Each frame closes 10% of the gap to the target scale, so both elements shrink

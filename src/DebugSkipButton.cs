@@ -69,7 +69,7 @@ public class DebugSkipButton : MonoBehaviour {
     }
 
     // Update is called once per frame
-    void Update() { //moving
+    void Update() {
         if (Services.GameController.level >= 7) {
             Destroy(gameObject);
             return;

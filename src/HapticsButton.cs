@@ -13,7 +13,7 @@ public class HapticsButton : MonoBehaviour {
     }
 
     // Update is called once per frame
-    void Update() { //moving
+    void Update() {
         spriteRenderer.color = Services.Visuals.LerpColor(spriteRenderer.color, Services.Visuals.shapeColor);
     }
     private void OnMouseDown() {

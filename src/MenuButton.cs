@@ -22,7 +22,7 @@ public class MenuButton : MonoBehaviour {
     }
 
     // Update is called once per frame
-    void Update() { //moving
+    void Update() {
         if (Services.GameController.gameMode == GameMode.ChroMoji) {
             // Colour snaps to shapeColor while hidden, so the button doesn't fade in from a stale
             // colour when shown again.

@@ -43,7 +43,7 @@ public class NewGameButton : MonoBehaviour {
     }
 
     // Update is called once per frame
-    void Update() { //moving
+    void Update() {
 
         Color targetColor = Services.Visuals.shapeColor;
         // Hidden in the background colour during levels below 7. While the board is clearing it is

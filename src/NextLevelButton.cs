@@ -86,7 +86,7 @@ public class NextLevelButton : MonoBehaviour {
     }
 
     // Update is called once per frame
-    void Update() { //moving
+    void Update() {
         currentWidth = line.startWidth;
 
         // Frozen while the menu is open or moving.

@@ -80,7 +80,7 @@ public class PaletteButton : MonoBehaviour {
     }
 
     // Update is called once per frame
-    void Update() { //moving
+    void Update() {
 
         // Paused frames skip both easing and taps.
         if (Services.GameController.paused)

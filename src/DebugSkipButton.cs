@@ -59,11 +59,11 @@ public class DebugSkipButton : MonoBehaviour {
         for (int i = 0; i < sides; i++) {
             // Corners step clockwise from the right. A square is turned by a further half step
             // (45°) so it sits flat.
-            float textAngle = -(360.0f / sides) * i;
+            float degrees = -(360.0f / sides) * i;
             if (sides == 4) {
-                textAngle -= (360.0f / sides) / 2.0f;
+                degrees -= (360.0f / sides) / 2.0f;
             }
-            float angle = Mathf.Deg2Rad * textAngle;
+            float angle = Mathf.Deg2Rad * degrees;
             corners[i] = new Vector2(size * Mathf.Cos(angle), size * Mathf.Sin(angle));
         }
     }

@@ -637,16 +637,16 @@ public class Hex : MonoBehaviour
         if (shouldBeOn)
         {
             edges[i].sortingLayerName = "Shape";
-            float shapeWidth = Services.Visuals.hexWidth * (Services.GameController.grid.size / 2f);
+            float edgeWidth = Services.Visuals.hexWidth * (Services.GameController.grid.size / 2f);
 
             if (Services.GameController.assistMode)
             {
-                shapeWidth = Services.Visuals.hexWidth * (Services.GameController.grid.size / 2f);
-                shapeWidth += shapeWidth * 0.33f * Mathf.Sin(Time.time * 2.75f);
+                edgeWidth = Services.Visuals.hexWidth * (Services.GameController.grid.size / 2f);
+                edgeWidth += edgeWidth * 0.33f * Mathf.Sin(Time.time * 2.75f);
             }
 
             // Eases toward the target width. In assist mode the width pulses by ±33%.
-            edges[i].startWidth += (shapeWidth - edges[i].startWidth) * 0.1f * (Time.deltaTime / 0.016f);
+            edges[i].startWidth += (edgeWidth - edges[i].startWidth) * 0.1f * (Time.deltaTime / 0.016f);
             edges[i].endWidth = edges[i].startWidth;
 
             if (shouldBeDot)
@@ -665,14 +665,14 @@ public class Hex : MonoBehaviour
         else
         {
             edges[i].sortingLayerName = "Hex";
-            float shapeWidth = Services.Visuals.hexWidth / 2f * (Services.GameController.grid.size / 2f);
+            float edgeWidth = Services.Visuals.hexWidth / 2f * (Services.GameController.grid.size / 2f);
             if (filled[i] >= -1)
             {
-                shapeWidth *= filledThickness;
+                edgeWidth *= filledThickness;
             }
 
             // This width ease is not scaled by frame time.
-            edges[i].startWidth += (shapeWidth - edges[i].startWidth) * 0.1f;
+            edges[i].startWidth += (edgeWidth - edges[i].startWidth) * 0.1f;
             edges[i].endWidth = edges[i].startWidth;
 
             Vector3 cornerOne = corners[(i - 1 + 6) % 6];
@@ -733,7 +733,7 @@ public class Hex : MonoBehaviour
             edges[i].sortingLayerID = 2;
             // Highlighted holes go to sorting layer ID 2. The end point sits at half the inner
             // point, so the line reaches toward the centre.
-            float shapeWidth = Services.Visuals.hexWidth * (Services.GameController.grid.size / 2f); edges[i].startWidth += (shapeWidth - edges[i].startWidth) * 0.1f * (Time.deltaTime / 0.016f);
+            float edgeWidth = Services.Visuals.hexWidth * (Services.GameController.grid.size / 2f); edges[i].startWidth += (edgeWidth - edges[i].startWidth) * 0.1f * (Time.deltaTime / 0.016f);
             edges[i].endWidth = edges[i].startWidth;
             if (shouldBeDot)
             {

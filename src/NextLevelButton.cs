@@ -74,11 +74,11 @@ public class NextLevelButton : MonoBehaviour {
         line.endColor = line.startColor;
         corners = new Vector2[sides];
         for (int i = 0; i < sides; i++) {
-            float textAngle = -(360.0f / sides) * i;
+            float degrees = -(360.0f / sides) * i;
             if (sides == 4) {
-                textAngle -= (360.0f / sides) / 2.0f;
+                degrees -= (360.0f / sides) / 2.0f;
             }
-            float angle = Mathf.Deg2Rad * textAngle;
+            float angle = Mathf.Deg2Rad * degrees;
             corners[i] = new Vector2(size * Mathf.Cos(angle), size * Mathf.Sin(angle));
         }
         lilBackground.GetComponent<SpriteRenderer>().color = line.startColor;

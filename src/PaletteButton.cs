@@ -70,11 +70,11 @@ public class PaletteButton : MonoBehaviour {
         for (int i = 0; i < sides; i++) {
             // An active swatch turns an extra 45°, standing the square on a corner. A locked one
             // collapses every corner to the centre.
-            float textAngle = -(360.0f / sides) * i - (active ? 45 : 0);
+            float degrees = -(360.0f / sides) * i - (active ? 45 : 0);
             if (sides == 4) {
-                textAngle -= (360.0f / sides) / 2.0f;
+                degrees -= (360.0f / sides) / 2.0f;
             }
-            float angle = Mathf.Deg2Rad * textAngle;
+            float angle = Mathf.Deg2Rad * degrees;
             corners[i] = new Vector2(size * Mathf.Cos(angle) * (active ? 0.75f : 0.75f) * (unlocked ? 1f : 0), size * Mathf.Sin(angle) * (active ? 0.75f : 0.75f) * (unlocked ? 1f : 0));
         }
     }

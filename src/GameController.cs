@@ -1325,10 +1325,9 @@ public class GameController : MonoBehaviour
 
         int opposite = (edge + 3) % 6;
 
-        bool steppingBack = false;
         // Stepping back onto the hex recorded before the current one undoes that step instead of
         // adding a new move.
-        if (selectedShape.hasConnector && selectedShape.connector.hexConnected[selectedShape.connector.hexConnected.Count - 2] == goTo) steppingBack = true;
+        bool steppingBack = selectedShape.hasConnector && selectedShape.connector.hexConnected[selectedShape.connector.hexConnected.Count - 2] == goTo;
 
         // Returns -1 for any direction CheckCouldGo rejected, and Update counts that as an error.
         if (!steppingBack && !couldGo[edge])

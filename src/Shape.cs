@@ -185,7 +185,7 @@ public class Shape : MonoBehaviour
                     break;
             }
             // Adding 0.1 of the gap each frame is an exponential ease toward full size.
-            assistText.transform.localScale += (Vector3.one * 1f - assistText.transform.localScale) * 0.1f;
+            assistText.transform.localScale += (Vector3.one - assistText.transform.localScale) * 0.1f;
             assistText.transform.localPosition = Vector2.zero;
             return;
         }
